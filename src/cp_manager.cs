@@ -34,7 +34,7 @@ public class cp_manager
         return _visual_data != null && _visual_data.Count>0;
     }
     
-    private const string _HOST_NAME = "https://cp-server.example";
+    private static string _HOST_NAME { get { return generated_coreReskinData.CPHostName; } }
     private const string _GET_CAMPAIGN = "get_campaign";
     private const string _GET_IMAGE = "get_image";
 

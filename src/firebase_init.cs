@@ -22,6 +22,7 @@ public class firebase_init : MonoBehaviour
                 abmob_manager.Instance.Init();
             }
             Purchaser.Instance.InitializePurchasing();
+            cp_manager.Instance.init(this);
             updateReskinData();
         }
     }

@@ -5,6 +5,7 @@ public static string GoogleAdUnitBannerIOS = "ADMOB_BANNER_IOS_UNIT_ID";
 public static string GoogleAdUnitInterAndroid = "ADMOB_INTERSTITIAL_ANDROID_UNIT_ID";
 public static string GoogleAdUnitInterIOS = "ADMOB_INTERSTITIAL_IOS_UNIT_ID";
 public static string CPGameFactory = "mem";
+public static string CPHostName = "https://cp-server.example";
 }
 
 public static class generated_reskinData
