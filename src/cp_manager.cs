@@ -125,6 +125,8 @@ public class cp_manager
             yield break;
         }
         _visual_data = new System.Collections.Generic.List < cp_visual_data >(cp_campaign_data.campaigns.Length);
+        System.Collections.Generic.List < cp_visual_data > fetch_visual_data = _visual_data;
+        _requested_suc_number = 0;
         for (int i=0;i< cp_campaign_data.campaigns.Length;i++)
         {
             cp_visual_data visual_data = new cp_visual_data();
@@ -157,6 +159,10 @@ public class cp_manager
 
             SpriteProvider.getFromUrlWithCacheStartegy(mb, noraml_image_url, (sprite) =>
             {
+                if (_visual_data != fetch_visual_data)
+                {
+                    return; // a later fetch has started over with its own list and count
+                }
                 visual_data.noraml_sprite = sprite;
                 _requested_suc_number++;
 
