@@ -30,9 +30,7 @@ public class abmob_manager
     public void InitInter()
     {
 
-        string _bannerID = generated_coreReskinData.GoogleAdUnitInterAndroid  ;
-
-        _InterstitialAd = new InterstitialAd(_bannerID);
+        _InterstitialAd = new InterstitialAd(generated_coreReskinData.GoogleAdUnitInterAndroid);
         // Called when the ad is closed.
         _InterstitialAd.OnAdClosed += LoadNewAd;
         _InterstitialAd.OnAdFailedToLoad += LoadNewAd;
@@ -50,9 +48,7 @@ public class abmob_manager
     public void InitBunner()
     {
         
-        string _bannerID =  generated_coreReskinData.GoogleAdUnitBannerAndroid;
-
-        _bannerView = new BannerView(_bannerID, AdSize.SmartBanner, AdPosition.Bottom);
+        _bannerView = new BannerView(generated_coreReskinData.GoogleAdUnitBannerAndroid, AdSize.SmartBanner, AdPosition.Bottom);
 
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder()
